@@ -1,0 +1,1 @@
+<%@ Application Inherits="WebIRC3.Global" %>
