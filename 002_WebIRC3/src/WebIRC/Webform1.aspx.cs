@@ -167,7 +167,9 @@ namespace WebIRC3
 		{
 			Application.Lock();
 			Application["Connection"] = 0;
+			Application.UnLock();
 			System.Threading.Thread.Sleep(10000);
+			Application.Lock();
 			Application.RemoveAll();
 			Application["Connection"] = 1;
 			Application["Connect"] = "no";
