@@ -294,6 +294,7 @@ namespace WebIRC3
 						str_buffer = Buffer.Substring(0,Buffer.IndexOf("\r")+1);
 						//取得したメッセージをセットから削除
 						Buffer = Buffer.Remove(0,Buffer.IndexOf("\r")+1);
+						if (Buffer.StartsWith("\n")) Buffer = Buffer.Remove(0,1);
 
 						//パラメータに分解
 						string[] g1 = str_buffer.Split(' ');

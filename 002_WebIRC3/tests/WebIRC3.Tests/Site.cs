@@ -25,7 +25,10 @@ namespace WebIRC3.Tests
 			Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
 		}
 
-		public SiteFixture()
+		public SiteFixture() : this("120", "100") { }
+
+		// pingTimeout: ngircd's PingTimeout and PongTimeout; logs: WebIRC.cfg's log lines kept.
+		protected SiteFixture(string pingTimeout, string logs)
 		{
 			string src = Path.Combine(Source, "src/WebIRC3");
 			foreach (string f in Directory.GetFiles(src, "*", SearchOption.AllDirectories))
@@ -36,11 +39,12 @@ namespace WebIRC3.Tests
 				File.Copy(f, Path.Combine(WebRoot, rel));
 			}
 			File.WriteAllText(Path.Combine(WebRoot, "WebIRC.cfg"), string.Join("\r\n", new[] { "test", "webirc", IrcPort.ToString(), "127.0.0.1",
-				"100", "5", "", "", "./image/back.gif", "3", "black", "3", "black", "http://127.0.0.1:" + HttpPort, "admin@example", "50220", "", "" }) + "\r\n");
+				logs, "5", "", "", "./image/back.gif", "3", "black", "3", "black", "http://127.0.0.1:" + HttpPort, "admin@example", "50220", "", "" }) + "\r\n");
 			var psi = new ProcessStartInfo("bash", Path.Combine(Source, "start.sh")) { RedirectStandardOutput = true, RedirectStandardError = true };
 			psi.Environment["WEBROOT"] = WebRoot;
 			psi.Environment["HTTP_PORT"] = HttpPort.ToString();
 			psi.Environment["IRC_PORT"] = IrcPort.ToString();
+			psi.Environment["PING_TIMEOUT"] = pingTimeout;
 			psi.Environment["FCGI_PORT"] = FreePort().ToString();
 			start = Process.Start(psi);
 			start.OutputDataReceived += (s, e) => { };
@@ -64,6 +68,15 @@ namespace WebIRC3.Tests
 		{
 			web.Get("login1.aspx");
 			return web.PostBack("login1.aspx", "Button1", ("TextBox1", nick), ("TextBox2", channel));
+		}
+
+		// Logs in as a new user and waits until the log frame shows that the robot joined the channel.
+		public Web Enter(string nick, string channel)
+		{
+			Web web = Client();
+			Login(web, nick, channel);
+			web.GetUntil("log1.aspx", "webircさんが入室しました。");
+			return web;
 		}
 
 		public string Config(int line) => File.ReadAllLines(Path.Combine(WebRoot, "WebIRC.cfg"))[line];
@@ -96,6 +109,18 @@ namespace WebIRC3.Tests
 		}
 
 		public string Get(string page) => last = http.GetStringAsync(page).Result;
+
+		// Reads the page again until it holds the text, for at most 30 seconds: every 1.5 seconds, as each read of
+		// log1.aspx queues an empty line that the robot takes a second to pass.
+		public string GetUntil(string page, string text)
+		{
+			for (int i = 0; ; i++)
+			{
+				string got = Get(page);
+				if (got.Contains(text) || i == 20) return got;
+				Thread.Sleep(1500);
+			}
+		}
 
 		public string Post(string page, params (string, string)[] fields)
 		{
