@@ -54,7 +54,7 @@ namespace WebIRC3.Tests
 			Web web = Client();
 			for (int i = 0; ; i++)
 			{
-				try { if (web.Get("login1.aspx").Contains("TextBox1")) break; }
+				try { web.Get("login1.aspx"); break; }
 				catch (Exception) when (i < 120) { }
 				Thread.Sleep(500);
 			}
