@@ -84,7 +84,8 @@ namespace WebIRC3
 				Session["DefUser"] = (string)ConfigList[16];
 				Session["DefRoom"] = (string)ConfigList[17];
 			}
-			catch{System.Diagnostics.Debug.WriteLine("config読み取りエラー : "+e.ToString());}
+			catch(System.Threading.ThreadAbortException){throw;}
+			catch(Exception ex){System.Diagnostics.Debug.WriteLine("config読み取りエラー : "+ex.ToString());Response.Write("設定ファイルエラー<br>");Response.End();}
 			System.Diagnostics.Debug.WriteLine(MapPath("./").ToString()+"WebIRC.cfg");
 		}
 

@@ -138,13 +138,13 @@ namespace WebIRC3
 				Session["Error"] = "エラー\rチャンネル名を入れてください。\r";
 				Response.Redirect("error1.aspx",true);
 				Response.End();
-			}else if (TextBox1.Text.IndexOf(":")>0||TextBox1.Text.IndexOf("/")>0)
+			}else if (TextBox1.Text.IndexOf(":")>0||TextBox1.Text.IndexOf("/")>0||TextBox1.Text.IndexOf("\r")>-1||TextBox1.Text.IndexOf("\n")>-1)
 			{
 				Session["Error"] = "エラー\rニックネームに使用できない文字があります。\r";
 				Response.Redirect("error1.aspx",true);
 				Response.End();
 			}
-			else if (TextBox2.Text.IndexOf(":")>0||TextBox2.Text.IndexOf("/")>0)
+			else if (TextBox2.Text.IndexOf(":")>0||TextBox2.Text.IndexOf("/")>0||TextBox2.Text.IndexOf("\r")>-1||TextBox2.Text.IndexOf("\n")>-1)
 			{
 				Session["Error"] = "エラー\rチャンネル名に使用できない文字があります。\r";
 				Response.Redirect("error1.aspx",true);
@@ -232,16 +232,17 @@ namespace WebIRC3
 			s1 = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
 
 			string Connect;
+			try {
 			IPHostEntry ihe = Dns.Resolve(server);
 			IPAddress ia = ihe.AddressList[0];
 			IPEndPoint ipe = new IPEndPoint(ia, port);
 
 
-			try {
 				//サーバーに接続
 
 				s1.Connect(ipe);
 				Connect = "yes";
+				System.Diagnostics.Debug.WriteLine(s1.RemoteEndPoint);
 			} catch (ArgumentNullException e) {
 				System.Diagnostics.Debug.WriteLine("あArgumentNullException : " + e.ToString());
 				Connect = "no";
@@ -256,8 +257,6 @@ namespace WebIRC3
 				Connect = "no";
 				Response.Write("エラー");
 			}
-
-			System.Diagnostics.Debug.WriteLine(s1.RemoteEndPoint);
 
 			Application.UnLock();
 
@@ -281,7 +280,7 @@ namespace WebIRC3
 
 					//文字数エンコード
 					System.Text.Encoding objSjisEnc = System.Text.Encoding.GetEncoding(Convert.ToInt32(Application["Enc"]));
-					Buffer =  objSjisEnc.GetString(recv_data,0,nRead); 
+					Buffer = Buffer + objSjisEnc.GetString(recv_data,0,nRead); 
 
 					System.Diagnostics.Debug.WriteLine("受信生データ\n\r"+Buffer);
 
@@ -404,9 +403,8 @@ namespace WebIRC3
 						//一行を送信する
 
 						senddata(buf.Substring(0,buf.IndexOf("\r")+1));
-						buf = buf.Remove(0 ,buf.IndexOf("\r")+1);
 						Application.Lock();
-						Application["SendBuffer"] = buf;
+						Application["SendBuffer"] = ((string)Application["SendBuffer"]).Remove(0 ,((string)Application["SendBuffer"]).IndexOf("\r")+1);
 						Application.UnLock();
 					}
 					else
@@ -578,6 +576,7 @@ namespace WebIRC3
 
 				//コネクト段階でニックネームを決定させる
 				Application["Connect"] = initialize(server, portno);
+				if ((string)Application["Connect"] == "no") throw new Exception("IRCサーバに接続できません。");
 
 				serverlogin(nickname,0);
 
@@ -585,7 +584,14 @@ namespace WebIRC3
 				rMain.Name = "RMain";
 				rMain.Start();
 			}
-			catch{Response.Write("設定ファイルエラー<br>");Response.Write("管理者へお問い合わせください。");}
+			catch
+			{
+				Application["Connect"] = "no";
+				Session["Error"] = "エラー\r設定ファイルエラーか、IRCサーバに接続できません。\r管理者へお問い合わせください。";
+				Session["LoginClick"] = 0;
+				Response.Redirect("error1.aspx");
+				Response.End();
+			}
 		}
 		private void serverlogin(string nickname,int i)
 		{
@@ -636,7 +642,7 @@ namespace WebIRC3
 				{	
 					System.Threading.Thread.Sleep(1000);
 					i++;
-					nickname = nickname.Substring(0,7-(i/10*10))+i;
+					nickname = nickname.Substring(0,Math.Min(nickname.Length,7-i/10))+i;
 					Application["HN"] = nickname;
 					serverlogin(nickname,i);
 

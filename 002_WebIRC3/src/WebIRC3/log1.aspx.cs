@@ -37,7 +37,9 @@ namespace WebIRC3
 			Session["LoginClick"]=0; //frame2->log1.aspxになったら瞬間移動防止のための値にリセット
 			Session["AllLog"]=""; //残っていると残している時に表示されないバグを修正
 
+			Application.Lock();
 			Command(Request.Form["Command"]); //Commandでリクエストフォームを取る
+			Application.UnLock();
 
 			//ログの表示
 			Application.Lock();
@@ -102,12 +104,12 @@ namespace WebIRC3
 			switch (str){
   				case "PRIVMSG":
 					if (Request.Form["sendmsg"] != ""){
-						Application["SendBuffer"]=(string)Application["SendBuffer"] + "PRIVMSG " + (string)Session["RoomName"] + " :(" + (string)Session["UserName"] + ") " + Request.Form["sendmsg"] + "\n\r" ;
-		            			Application["LogBuffer"]=(string)Application["LogBuffer"] + ":" + (string)Session["UserName"] + "!~" + Request.UserHostAddress + " PRIVMSG " + (string)Session["RoomName"] + " :" + Request.Form["sendmsg"] + "\n\r" ;
+						Application["SendBuffer"]=(string)Application["SendBuffer"] + "PRIVMSG " + (string)Session["RoomName"] + " :(" + (string)Session["UserName"] + ") " + OneLine(Request.Form["sendmsg"]) + "\n\r" ;
+		            			Application["LogBuffer"]=(string)Application["LogBuffer"] + ":" + (string)Session["UserName"] + "!~" + Request.UserHostAddress + " PRIVMSG " + (string)Session["RoomName"] + " :" + OneLine(Request.Form["sendmsg"]) + "\n\r" ;
 					}		
   					break;
   				case "TOPIC":
-					Application["SendBuffer"]=(string)Application["SendBuffer"] + "TOPIC " + (string)Session["RoomName"] + " :" + Request.Form["sendmsg"] + "\n\r" ;
+					Application["SendBuffer"]=(string)Application["SendBuffer"] + "TOPIC " + (string)Session["RoomName"] + " :" + OneLine(Request.Form["sendmsg"]) + "\n\r" ;
                     				Session["Topic"]="(更新中)";
   					break;
   				case "NAMES":
@@ -116,9 +118,13 @@ namespace WebIRC3
 		    			Session["NameListFL"]="Yes";
   					break;
   				default:
-		    			Application["SendBuffer"]=(string)Application["SendBuffer"] + Request.Form["sendmsg"] + "\n\r";
+		    			Application["SendBuffer"]=(string)Application["SendBuffer"] + OneLine(Request.Form["sendmsg"]) + "\n\r";
 			        	break;
 			}
+		}
+
+		private string OneLine(string str){ //改行を空白にして一行の発言にする
+			return (str + "").Replace("\r\n"," ").Replace("\r"," ").Replace("\n"," ");
 		}
 
 		private string Change(string str){ //文字の置き換えをして返す
@@ -200,7 +206,7 @@ namespace WebIRC3
 			string strmsg = str.Substring(i); //3番目の“：”以降の文字　
 			string user=(str.Substring(0,i)).Trim();
 			string[] b = user.Split(' ');
-			string name=b[0].Substring(0,b[0].IndexOf("!")).Substring(1);
+			string name=b[0].Split('!')[0].Substring(1);
 			string to=b[2].Substring(0,b[2].Length);
 			if (to==(string)Session["RoomName"]){		
 				str = Change(to + " " + name) + " <i>" + Change(strmsg) + "</i><br>" ;
@@ -264,7 +270,9 @@ namespace WebIRC3
 			string name=b[0].Substring(0, b[0].IndexOf("!")).Substring(1);
 			if (b.Length > 2 ){
 				if (b[2]==":" + (string)Session["RoomName"]){
-					 str="QUIT " + name + " " + b[2] + " " + strmsg + "<br>";
+					 str=Change("QUIT " + name + " " + b[2] + " " + strmsg) + "<br>";
+				}else{
+					 str="";
 				}
 			}else{
         			str="";

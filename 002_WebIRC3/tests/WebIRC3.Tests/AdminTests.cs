@@ -63,6 +63,28 @@ namespace WebIRC3.Tests
 		}
 
 		[Fact]
+		public void UnreadableConfigStopsMain1AndSave1ShowsItsFailure()
+		{
+			Web web = site.Client();
+			web.Get("login2.aspx");
+			string cfg = System.IO.Path.Combine(site.WebRoot, "WebIRC.cfg");
+			System.IO.File.Move(cfg, cfg + ".bak");
+			System.IO.Directory.CreateDirectory(cfg);
+			try
+			{
+				string page = web.Get("main1.aspx");
+				Assert.Contains("設定ファイルエラー", page);
+				Assert.DoesNotContain("Button_Disconnect", page);
+				Assert.Contains("保存失敗", web.Post("save1.aspx", ("Pass", "test")));
+			}
+			finally
+			{
+				System.IO.Directory.Delete(cfg);
+				System.IO.File.Move(cfg + ".bak", cfg);
+			}
+		}
+
+		[Fact]
 		public void DetailsListLoggedInUserAndLogViewShowsRobotLog()
 		{
 			site.Login(site.Client(), "erin", "#admin");
@@ -98,6 +120,16 @@ namespace WebIRC3.Tests
 				Assert.Contains("全接続を切断しました。", web.PostBack("main1.aspx", "Button_Disconnect"));
 				bob.WaitFor("webirc!", "QUIT");
 				Assert.Contains("TextBox1", site.Client().Get("login1.aspx"));
+				// the next login connects again: first to a port where no IRC server listens, then with the robot's nick taken
+				string port = site.Config(2);
+				site.SetConfig(2, "1");
+				Assert.Contains("IRCサーバに接続できません。", site.Login(site.Client(), "gil", "#bye"));
+				site.SetConfig(2, port);
+				using (Irc squatter = site.Irc("webirc", "#bye"))
+				{
+					site.Login(site.Client(), "gil", "#bye");
+					bob.WaitFor("webirc1!", "JOIN :#bye");
+				}
 			}
 		}
 	}

@@ -22,6 +22,8 @@ namespace WebIRC3.Tests
 			{
 				Assert.Contains("#chat ann :おはよう", Say(web, "PRIVMSG", "おはよう"));
 				bob.WaitFor("webirc!", "PRIVMSG #chat :(ann) おはよう");
+				Say(web, "PRIVMSG", "一行目\r\n二行目");
+				bob.WaitFor("webirc!", "PRIVMSG #chat :(ann) 一行目 二行目");
 				Say(web, "TOPIC", "今日の話題");
 				bob.WaitFor("webirc!", "TOPIC #chat :今日の話題");
 				Assert.Contains("Topic : :今日の話題", web.GetUntil("log1.aspx", "今日の話題</font>"));
@@ -48,6 +50,11 @@ namespace WebIRC3.Tests
 				Assert.Contains("webircさんが入室しました。", log);
 				Assert.Contains("#relay bob3 :see <a href='http://example.com/r' target='_blunk'>", log);
 				Assert.Contains("#relay bob3 <i>:notice text</i>", log);
+				// a command that ngircd answers with a NOTICE from its own name, which has no user mask
+				web.Post("log1.aspx", ("Command", "RAW"), ("sendmsg", "HELP NOSUCH"));
+				web.Post("log1.aspx", ("Command", "PRIVMSG"), ("sendmsg", "after help"));
+				bob.WaitFor("webirc!", "PRIVMSG #relay :(ben) after help");
+				Assert.Contains("#relay ben :after help", web.Get("log1.aspx"));
 			}
 		}
 
@@ -60,6 +67,25 @@ namespace WebIRC3.Tests
 				bob.Send("PRIVMSG #multi :hello\r\nPRIVMSG webirc :help");
 				bob.WaitFor("webirc!", "PRIVMSG bob4 :WebIRCのヘルプ画面http://127.0.0.1:" + site.HttpPort + "/help1.htm");
 				Assert.Contains("#multi bob4 :hello", web.GetUntil("log1.aspx", "bob4 :hello"));
+			}
+		}
+
+		[Fact]
+		public void LinesSplitBetweenTwoReadsOfTheRobotAreKept()
+		{
+			Web web = site.Enter("cid", "#burst");
+			var bobs = new[] { site.Irc("bur0", "#burst"), site.Irc("bur1", "#burst"), site.Irc("bur2", "#burst") };
+			try
+			{
+				// 9 lines of 500 bytes at once: more than the robot's 4096-byte read
+				for (int i = 0; i < bobs.Length; i++)
+					for (int j = 0; j < 3; j++) bobs[i].Send("PRIVMSG #burst :m" + i + j + " " + new string('x', 460));
+				for (int i = 0; i < bobs.Length; i++)
+					for (int j = 0; j < 3; j++) Assert.Contains("#burst bur" + i + " :m" + i + j + " x", web.GetUntil("log1.aspx", "bur" + i + " :m" + i + j + " "));
+			}
+			finally
+			{
+				foreach (Irc bob in bobs) bob.Dispose();
 			}
 		}
 

@@ -33,6 +33,8 @@ namespace WebIRC3.Tests
 		[InlineData("carol", "", "チャンネル名を入れてください。")]
 		[InlineData("c:arol", "#err", "ニックネームに使用できない文字があります。")]
 		[InlineData("carol", "#e/rr", "チャンネル名に使用できない文字があります。")]
+		[InlineData("ca\r\nrol", "#err", "ニックネームに使用できない文字があります。")]
+		[InlineData("carol", "#e\r\nrr", "チャンネル名に使用できない文字があります。")]
 		public void LoginErrorsEndOnErrorPage(string nick, string channel, string message)
 		{
 			Assert.Contains(message, site.Login(site.Client(), nick, channel));

@@ -81,6 +81,13 @@ namespace WebIRC3.Tests
 
 		public string Config(int line) => File.ReadAllLines(Path.Combine(WebRoot, "WebIRC.cfg"))[line];
 
+		public void SetConfig(int line, string value)
+		{
+			string[] lines = File.ReadAllLines(Path.Combine(WebRoot, "WebIRC.cfg"));
+			lines[line] = value;
+			File.WriteAllText(Path.Combine(WebRoot, "WebIRC.cfg"), string.Join("\r\n", lines) + "\r\n");
+		}
+
 		public void Dispose()
 		{
 			Process.Start("kill", "-TERM " + start.Id).WaitForExit();

@@ -42,9 +42,10 @@ namespace WebIRC3
 				sw.Write(buf);
 				sw.Close();
 			}
-			catch{
-				System.Diagnostics.Debug.WriteLine("config書き込みエラー : "+e.ToString());
+			catch(Exception ex){
+				System.Diagnostics.Debug.WriteLine("config書き込みエラー : "+ex.ToString());
 				Response.Write("保存失敗");
+				Response.End();
 			}
 
 			Session.Remove("HN");
