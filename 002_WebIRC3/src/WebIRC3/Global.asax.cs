@@ -107,17 +107,17 @@ namespace WebIRC3
             		if (NamePice[i] == (string)Session["UserName"]){ 
 
             			//部屋内人リスト整理
-            			string GinpoName = (string)Application["Room" + (string)Session["RoomName"]];//部屋内の人リスト取得
-            			string[] Pice = GinpoName.Split('/'); //“/”で区切って配列に格納
-            			string Ginpo="";
+            			string RoomUsers = (string)Application["Room" + (string)Session["RoomName"]];//部屋内の人リスト取得
+            			string[] Pice = RoomUsers.Split('/'); //“/”で区切って配列に格納
+            			string RoomUsersnew="";
             			for (int j=1;j<Pice.Length;j++){
-            				if (Pice[j]!=(string)Session["UserName"]) Ginpo = Ginpo + "/" + Pice[j]; //切り離したユーザ名とその人以外を足してリストを全部足す
+            				if (Pice[j]!=(string)Session["UserName"]) RoomUsersnew = RoomUsersnew + "/" + Pice[j]; //切り離したユーザ名とその人以外を足してリストを全部足す
             			}
-	    			Application["Room" + (string)Session["RoomName"]]=Ginpo; //新リストをアプリケーション変数に格納
+	    			Application["Room" + (string)Session["RoomName"]]=RoomUsersnew; //新リストをアプリケーション変数に格納
 	    			
 	    			Application["SendBuffer"]=(string)Application["SendBuffer"] + "PRIVMSG " + (string)Session["RoomName"] + " :" + (string)Session["UserName"] + "が退室しました。 \n\r" ;
 	    			
-	    			Debug.WriteLine("終了2"+"　部屋内の人リスト" + Ginpo );
+	    			Debug.WriteLine("終了2"+"　部屋内の人リスト" + RoomUsersnew );
 
 				//ユーザIPリスト部分
 				string IP = (string)Application["UserIPList"];

@@ -279,8 +279,8 @@ namespace WebIRC3
 					nRead = s1.Receive(recv_data);
 
 					//文字数エンコード
-					System.Text.Encoding objSjisEnc = System.Text.Encoding.GetEncoding(Convert.ToInt32(Application["Enc"]));
-					Buffer = Buffer + objSjisEnc.GetString(recv_data,0,nRead); 
+					System.Text.Encoding objEnc = System.Text.Encoding.GetEncoding(Convert.ToInt32(Application["Enc"]));
+					Buffer = Buffer + objEnc.GetString(recv_data,0,nRead); 
 
 					System.Diagnostics.Debug.WriteLine("受信生データ\n\r"+Buffer);
 
@@ -627,8 +627,8 @@ namespace WebIRC3
 				int nRead = s1.Receive(recv_data);
 
 				//文字数エンコード
-				System.Text.Encoding objSjisEnc = System.Text.Encoding.GetEncoding(Convert.ToInt32(Application["Enc"]));
-				string Buffer =  objSjisEnc.GetString(recv_data,0,nRead);
+				System.Text.Encoding objEnc = System.Text.Encoding.GetEncoding(Convert.ToInt32(Application["Enc"]));
+				string Buffer =  objEnc.GetString(recv_data,0,nRead);
 
 				System.Diagnostics.Debug.WriteLine("受信生データログイン頭変\n\r"+Buffer);
 
@@ -658,7 +658,7 @@ namespace WebIRC3
 
 						//文字数エンコード
 
-						Buffer =  objSjisEnc.GetString(recv_data,0,nRead);
+						Buffer =  objEnc.GetString(recv_data,0,nRead);
 
 						System.Diagnostics.Debug.WriteLine("受信生データログイン終わり編\n\r"+Buffer);
 
@@ -679,7 +679,7 @@ namespace WebIRC3
 
 			if (str != "")
 			{	//文字数エンコード
-				System.Text.Encoding objSjisEnc = System.Text.Encoding.GetEncoding(Convert.ToInt32(Application["Enc"]));
+				System.Text.Encoding objEnc = System.Text.Encoding.GetEncoding(Convert.ToInt32(Application["Enc"]));
 				while (str.IndexOf("\n\r")>0)
 				{
 					//送信データをセット
@@ -689,7 +689,7 @@ namespace WebIRC3
 
 						str = str.Substring(str.IndexOf("\n\r")+2);
 
-						byte[] send_data =  objSjisEnc.GetBytes(buff);
+						byte[] send_data =  objEnc.GetBytes(buff);
 						rt = s1.Send(((byte[])send_data));
 
 
