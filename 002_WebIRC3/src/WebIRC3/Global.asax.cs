@@ -48,7 +48,7 @@ namespace WebIRC3
 		//設定ファイルの作成
 		if (!File.Exists(Server.MapPath(@"./") + @"WebIRC.cfg")){
 			string str="test\r\nwebirc\r\n6666\r\nirc.tokyo.wide.ad.jp\r\n100\r\n30\r\nhttp://chat.example/index.asp\r\nhttp://chat.example/logo.png\r\n./image/back.gif\r\n3\r\nblack\r\n3\r\nblack\r\nhttp://\r\nadministrator@mail.address\r\n50220\r\n\r\n\r\n\r\n\r\n\r\n\r\n\r\n";
-			StreamWriter SW = new StreamWriter(Server.MapPath(@"./").ToString() + @"WebIRC.cfg",false);
+			StreamWriter SW = new StreamWriter(Server.MapPath(@"./") + @"WebIRC.cfg",false);
 			SW.Write(str);
 			SW.Close();
 			Debug.WriteLine(str);		

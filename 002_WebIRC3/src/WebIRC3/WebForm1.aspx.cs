@@ -86,7 +86,7 @@ namespace WebIRC3
 			}
 			catch(System.Threading.ThreadAbortException){throw;}
 			catch(Exception ex){System.Diagnostics.Debug.WriteLine("config読み取りエラー : "+ex.ToString());Response.Write("設定ファイルエラー<br>");Response.End();}
-			System.Diagnostics.Debug.WriteLine(MapPath("./").ToString()+"WebIRC.cfg");
+			System.Diagnostics.Debug.WriteLine(MapPath("./")+"WebIRC.cfg");
 		}
 
 		#region Web フォーム デザイナで生成されたコード

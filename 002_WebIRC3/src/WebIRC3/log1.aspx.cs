@@ -192,7 +192,7 @@ namespace WebIRC3
 			string user=(str.Substring(0,i)).Trim();
 			string[] b = user.Split(' ');
 			string name=b[0].Substring(0,b[0].IndexOf("!")).Substring(1);
-			string to=b[2].Substring(0,b[2].Length);
+			string to=b[2];
 			if (to==(string)Session["RoomName"]){		
 				str=Change(to + " " + name + " " + strmsg)+"<br>";
 	  		}else{ 
@@ -207,7 +207,7 @@ namespace WebIRC3
 			string user=(str.Substring(0,i)).Trim();
 			string[] b = user.Split(' ');
 			string name=b[0].Split('!')[0].Substring(1);
-			string to=b[2].Substring(0,b[2].Length);
+			string to=b[2];
 			if (to==(string)Session["RoomName"]){		
 				str = Change(to + " " + name) + " <i>" + Change(strmsg) + "</i><br>" ;
 	  		}else{ 
@@ -233,7 +233,6 @@ namespace WebIRC3
     	}
 
 	private void NAMESLast(string str){ //最後のNAMESの行にあるルーム名が現在選択中の部屋名だったら、そのルーム名までの行にあるデータを代入
-		string[] Str =str.Split(' ');
 		string[] NamList =(str.Substring(str.IndexOf(":"),str.IndexOf(":",str.IndexOf(":")+1)-1)).Trim().Split(' ');
 		string ch=NamList[NamList.Length -1];
 		if (ch==(string)Session["RoomName"]){
@@ -245,8 +244,7 @@ namespace WebIRC3
     		private void TOPIC332(string str){
 			int i=str.IndexOf(":",str.IndexOf(":") + 1);
 			string strmsg = str.Substring(i); //3番目の“：”以降の文字　
-			string stradd = str; //先頭を欠けさせない為
-			string[] Str =stradd.Split(' ');
+			string[] Str =str.Split(' ');
 			if (Str[3]==(string)Session["RoomName"]){
 				Session["Topic"]= Change(strmsg);
 			}
@@ -255,8 +253,7 @@ namespace WebIRC3
     		private void TOPIC(string str){
 			int i=str.IndexOf(":",str.IndexOf(":") + 1);
 			string strmsg = str.Substring(i); //3番目の“：”以降の文字　
-			string stradd = str; //先頭を欠けさせない為
-			string[] Str =stradd.Split(' ');
+			string[] Str =str.Split(' ');
 			if (Str[2]==(string)Session["RoomName"]){
 				 Session["Topic"]=Change(strmsg);
 			}

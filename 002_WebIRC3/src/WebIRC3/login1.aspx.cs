@@ -690,7 +690,7 @@ namespace WebIRC3
 						str = str.Substring(str.IndexOf("\n\r")+2);
 
 						byte[] send_data =  objEnc.GetBytes(buff);
-						rt = s1.Send(((byte[])send_data));
+						rt = s1.Send(send_data);
 
 
 						//送った分

@@ -38,7 +38,7 @@ namespace WebIRC3
 					Request.Form["DefUser"]+"\r\n"+
 					Request.Form["DefRoom"]+"\r\n\r\n\r\n\r\n\r\n\r\n"
 				;
-				sw=new StreamWriter(MapPath("./").ToString()+"WebIRC.cfg",false);
+				sw=new StreamWriter(MapPath("./")+"WebIRC.cfg",false);
 				sw.Write(buf);
 				sw.Close();
 			}
