@@ -47,7 +47,7 @@ namespace WebIRC3
 			Application.UnLock();
 
 			//ヘッダーの作成
-			string Topic=(string)Session["topic"];
+			string Topic=(string)Session["Topic"];
 			string Now=(string)Session["NameList"] + (string)Application["Room"+(string)Session["RoomName"]];
 			Now=Now.Replace("/","<WBR>/"); //httpのトップにブレイクが行かないように入れた
 			if (Now.IndexOf((string)Application["HN"])>0) Now=Now.Replace((string)Application["HN"],"<b>" + (string)Application["HN"] + "</b>");		
@@ -131,7 +131,7 @@ namespace WebIRC3
 		    	str = str.Replace("&","&amp;");
 		    	str = str.Replace("<","&lt;");
 		    	str = str.Replace(">","&gt;");
-		    	str = url2link.url2link.Convert(str,"_blunk"); //http://". http://"を<a HREF></a>に置き換える処理
+		    	str = url2link.url2link.Convert(str,"_blank"); //http://". http://"を<a HREF></a>に置き換える処理
 			return str;
 		}
 
@@ -141,7 +141,7 @@ namespace WebIRC3
 			for (int i=0;Logs.Length>i;i++){
 				string Log=Logs[i];
 					if (Log.IndexOf(" ")>0) Log=select(Log);
-            				Session["ALLLog"] = Log + (string)Session["ALLLog"] ;
+            				Session["AllLog"] = Log + (string)Session["AllLog"] ;
 			}
 
     		}

@@ -48,7 +48,7 @@ namespace WebIRC3.Tests
 				Assert.Contains("Topic : :relay topic", log);
 				Assert.Contains("<WBR>/@bob3", log);
 				Assert.Contains("webircさんが入室しました。", log);
-				Assert.Contains("#relay bob3 :see <a href='http://example.com/r' target='_blunk'>", log);
+				Assert.Contains("#relay bob3 :see <a href='http://example.com/r' target='_blank'>", log);
 				Assert.Contains("#relay bob3 <i>:notice text</i>", log);
 				// a command that ngircd answers with a NOTICE from its own name, which has no user mask
 				web.Post("log1.aspx", ("Command", "RAW"), ("sendmsg", "HELP NOSUCH"));
