@@ -21,7 +21,7 @@ namespace WebIRC3
 			
 			String RoomUsers;
 
-			String RoomName,buf1;
+			String buf1;
 			String[] UserHN;
 			int i,j;
 			DateTime d;
